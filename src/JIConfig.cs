@@ -34,8 +34,13 @@ public class JIConfig : MonoBehaviour {
 	{
 		public string message;
 		public bool success;
+		// Null for an empty or unreadable body.
 		public static responseObj CreateFromJSON(string jsonString) {
-			return JsonUtility.FromJson<responseObj>(jsonString);
+			try {
+				return JsonUtility.FromJson<responseObj>(jsonString);
+			} catch (ArgumentException) {
+				return null;
+			}
 		}
 	};
 
@@ -126,9 +131,9 @@ public class JIConfig : MonoBehaviour {
 
 				Debug.Log("GET RESPONSE: " + www.text);
 
-				// resJSON is only replaced on success; a failed response leaves the previous
-				// value.
-				if (res.success) {
+				// resJSON is only replaced on success; a failed or unreadable response leaves the
+				// previous value.
+				if (res != null && res.success) {
 					Debug.Log("Message: " + res.message);
 					resJSON = res;
 				}
