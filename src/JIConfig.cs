@@ -115,8 +115,7 @@ public class JIConfig : MonoBehaviour {
 	private string SetAuthParams(string appKey, string jibKey) {
 		instance.appKey = appKey;
 		instance.jibKey = jibKey;
-		string retVal = "?apikey=" + appKey + "&appitemkey=" + jibKey + "&deviceid=" + instance.deviceId;
-		return retVal;
+		return "?apikey=" + appKey + "&appitemkey=" + jibKey + "&deviceid=" + instance.deviceId;
 	}
 
 	IEnumerator HTTPResourceRequest(string url)
